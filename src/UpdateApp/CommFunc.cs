@@ -1,0 +1,10 @@
+using System.Security.Cryptography;
+using System.Web.Script.Serialization;
+
+namespace UpdateApp
+{
+    public class CommFunc
+    {
+
+    }
+}
