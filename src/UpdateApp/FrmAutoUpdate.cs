@@ -99,6 +99,7 @@ namespace UpdateApp
                                     Lbl_Down.Visible = Pro_Bar.Visible = false;
                                     Btn_Update.Enabled = true;
                                 }));
+                                return;
                             }
 
                         }
