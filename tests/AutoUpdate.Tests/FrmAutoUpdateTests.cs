@@ -73,7 +73,7 @@ namespace AutoUpdate.Tests
             {
                 var worker = new Thread(() => ok = form.DownAppFile(CachePath(name), baseUrl + name, savePath, ref message));
                 worker.Start();
-                worker.Join();
+                Assert.True(worker.Join(TimeSpan.FromSeconds(30)), "DownAppFile did not return");
             }
             msg = message;
             return ok;
@@ -109,15 +109,21 @@ namespace AutoUpdate.Tests
             string savePath = Path.Combine(dir, "slp");
             File.Copy("/bin/sleep", savePath);
             Process.Start("chmod", "+x " + savePath).WaitForExit();
-            Process running = Process.Start(savePath, "60");
+            Process running = Process.Start(savePath, "600");
             Thread.Sleep(500);
+            try
+            {
+                string msg;
+                bool ok = Down("tool.bin", savePath, out msg);
 
-            string msg;
-            bool ok = Down("tool.bin", savePath, out msg);
-
-            Assert.True(running.WaitForExit(5000));
-            Assert.True(ok, msg);
-            Assert.Equal(NewBytes, File.ReadAllBytes(savePath));
+                Assert.True(running.WaitForExit(5000));
+                Assert.True(ok, msg);
+                Assert.Equal(NewBytes, File.ReadAllBytes(savePath));
+            }
+            finally
+            {
+                if (!running.HasExited) running.Kill();
+            }
         }
 
         [Fact]
