@@ -55,7 +55,7 @@ namespace AutoUpdate.Tests
 
         private static FrmAutoUpdate NewForm(string json)
         {
-            using (var empty = new FrmAutoUpdate("W10="))
+            using (var empty = new FrmAutoUpdate("W10=")) // the argument for "[]"
                 return new FrmAutoUpdate(empty.encryption(json));
         }
 
