@@ -70,16 +70,18 @@ namespace UpdateApp
         {
             try
             {
-                Btn_Update.Enabled = false;
+                this.Invoke(new Action(() => Btn_Update.Enabled = false));
                 foreach (var item in listUpdateModel)
                 {
                     if (item.IsUpdate)
                     {
                         try
                         {
-                            lbl_当前版本.Text = item.OldSoftwareVersionNumber;
-                            lbl_最新版本.Text = item.NewSoftwareVersionNumber;
-                            lbl_文件名称.Text = item.NameOfSoftware;
+                            this.Invoke(new Action(() => {
+                                lbl_当前版本.Text = item.OldSoftwareVersionNumber;
+                                lbl_最新版本.Text = item.NewSoftwareVersionNumber;
+                                lbl_文件名称.Text = item.NameOfSoftware;
+                            }));
                             string msg = string.Empty;
                             string 临时保存路径 = Get_ZuexeRunDirectory() + "/Update/cache/";
 
@@ -115,9 +117,11 @@ namespace UpdateApp
             catch (Exception ex)
             {
                 MessageBox.Show("异常：" + ex.Message);
+                this.BeginInvoke(new Action(() => Btn_Update.Enabled = true));
+                return;
             }
             this.Invoke(new Action(() => { MessageBox.Show("更新完成，请重新打开！"); }));
-            Close();
+            this.Invoke(new Action(Close));
         }
 
         public bool DownAppFile(string p临时保存路径, string p下载地址, string p软件保存路径, ref string pmsg)
@@ -138,7 +142,7 @@ namespace UpdateApp
 
                     }
                 }
-                Pro_Bar.Maximum = 100;
+                this.BeginInvoke(new Action(() => Pro_Bar.Maximum = 100));
                 CreateDirectory(Path.GetDirectoryName(p临时保存路径));
 
                 bool downloadFailed = false;
@@ -151,7 +155,7 @@ namespace UpdateApp
                     wb.DownloadProgressChanged += (sender, e) => {
                         Console.WriteLine("进度" + e.ProgressPercentage);
                         objpos = 3;
-                        Pro_Bar.Value = e.ProgressPercentage;
+                        this.BeginInvoke(new Action(() => Pro_Bar.Value = e.ProgressPercentage));
                         objpos = 4;
                     };
                     objpos = 5;
@@ -236,7 +240,7 @@ namespace UpdateApp
                     {
                         try
                         {
-                            File.Move(p软件保存路径, ConvertDateTimeToInt(DateTime.Now).ToString() + "此文件可删除");
+                            File.Move(p软件保存路径, Path.Combine(folderPath, ConvertDateTimeToInt(DateTime.Now).ToString() + "此文件可删除"));
                         }
                         catch (Exception ex)
                         {

@@ -13,6 +13,7 @@ namespace UpdateApp
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            if (pArgs.Length == 0) return;
             Application.Run(new FrmAutoUpdate(pArgs[0]));
         }
     }

@@ -1,10 +1,12 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using UpdateApp;
 using Xunit;
 
@@ -19,6 +21,7 @@ namespace AutoUpdate.Tests
 
         public FrmAutoUpdateTests()
         {
+            Control.CheckForIllegalCrossThreadCalls = true;
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -58,22 +61,54 @@ namespace AutoUpdate.Tests
                 return new FrmAutoUpdate(empty.encryption(json));
         }
 
+        private static FrmAutoUpdate Shown(string json)
+        {
+            FrmAutoUpdate form = NewForm(json);
+            form.Show();
+            return form;
+        }
+
+        private string Item(string name, string savePath)
+        {
+            return $"[{{\"NameOfSoftware\":\"{name}\",\"DownloadLink\":\"{baseUrl + name}\",\"SoftwareSavePath\":\"{savePath}\",\"IsUpdate\":true}}]";
+        }
+
         private static string CachePath(string name)
         {
             return FrmAutoUpdate.Get_ZuexeRunDirectory() + "/Update/cache/" + name;
         }
 
+        // Runs the job on a worker thread, as the button does. The test thread is the form's UI thread:
+        // meanwhile it runs what the worker hands it, and a timer closes each message box.
+        private static Exception OnWorker(Action job)
+        {
+            Exception error = null;
+            var worker = new Thread(() => { try { job(); } catch (Exception ex) { error = ex; } });
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) => {
+                    foreach (Form box in Application.OpenForms.OfType<Form>().Where(f => !(f is FrmAutoUpdate)).ToList())
+                        box.BeginInvoke(new Action(box.Close));
+                };
+                timer.Start();
+                worker.Start();
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (!worker.Join(10))
+                {
+                    Assert.True(DateTime.Now < end, "the worker did not end");
+                    Application.DoEvents();
+                }
+                Application.DoEvents();
+            }
+            return error;
+        }
+
         private bool Down(string name, string savePath, out string msg)
         {
-            // A worker thread, as in the program: the test thread holds the form's WindowsFormsSynchronizationContext.
             string message = string.Empty;
             bool ok = false;
-            using (var form = NewForm("[]"))
-            {
-                var worker = new Thread(() => ok = form.DownAppFile(CachePath(name), baseUrl + name, savePath, ref message));
-                worker.Start();
-                Assert.True(worker.Join(TimeSpan.FromSeconds(30)), "DownAppFile did not return");
-            }
+            using (var form = Shown("[]"))
+                Assert.Null(OnWorker(() => ok = form.DownAppFile(CachePath(name), baseUrl + name, savePath, ref message)));
             msg = message;
             return ok;
         }
@@ -99,6 +134,43 @@ namespace AutoUpdate.Tests
 
             Assert.Equal(NewBytes, File.ReadAllBytes(savePath));
             Assert.False(File.Exists(CachePath("tool.bin")));
+        }
+
+        [Fact]
+        public void UpdateMethod_InstallsAndClosesFromUiThread()
+        {
+            string savePath = Path.Combine(dir, "tool.bin");
+            FrmAutoUpdate form = Shown(Item("tool.bin", savePath));
+
+            Assert.Null(OnWorker(form.开始更新方法));
+
+            Assert.Equal(NewBytes, File.ReadAllBytes(savePath));
+            Assert.True(form.IsDisposed);
+        }
+
+        [Fact]
+        public void UpdateMethod_BlockedCacheFolderKeepsWindowOpen()
+        {
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "Update"), "a file where the cache folder goes");
+            string current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+            // The catches show their message boxes on the worker, and Mono's loop for them takes this window's handle there.
+            Control.CheckForIllegalCrossThreadCalls = false;
+            try
+            {
+                using (FrmAutoUpdate form = Shown(Item("tool.bin", Path.Combine(dir, "tool.bin"))))
+                {
+                    Assert.Null(OnWorker(form.开始更新方法));
+
+                    Assert.False(form.IsDisposed);
+                    Assert.True(form.Controls.Find("Btn_Update", true)[0].Enabled);
+                }
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
+            }
         }
 
         [Fact]
