@@ -270,14 +270,12 @@ namespace UpdateApp
         public long ConvertDateTimeToInt(System.DateTime time)
         {
             DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
-            long t = (time.Ticks - startTime.Ticks) / 10000;            //除10000调整为13位 
-            return t;
+            return (time.Ticks - startTime.Ticks) / TimeSpan.TicksPerMillisecond;            //除10000调整为13位 
         }
         public long ConvertDateTimeToInt10(System.DateTime time)
         {
             DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1, 0, 0, 0, 0));
-            long t = (time.Ticks - startTime.Ticks) / 10000000;          
-            return t;
+            return (time.Ticks - startTime.Ticks) / TimeSpan.TicksPerSecond;
         }
         public string encryption(string str)
         {
